@@ -1073,7 +1073,7 @@ namespace nTrap
 
 		private void DoSlide()
 		{
-			if (currentSlideTile.tileState == Tile.TileState.idle)
+			if (currentSlideTile.tileState == Tile.TileState.active)
 			{
 				gameState = GameState.ready;
 				// Only the slid tile is checked, not the whole board.

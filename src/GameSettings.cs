@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using OpenNETCF.Win32;
+using Microsoft.Win32;
 using System.Collections;
 
 namespace nTrap

@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
-using OpenNETCF.Win32;
+using Microsoft.Win32;
 
 
 namespace nTrap
@@ -97,7 +97,7 @@ namespace nTrap
 			nonGameState = NonGameState.title;
 
             //set the application path.
-			appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			// The trailing separator lets file names such as settings.xml be appended directly.
 			appPath += "\\";
 
@@ -122,6 +122,7 @@ namespace nTrap
 		private void InitializeComponent()
 		{
 			this.BackColor = Color.Black;
+			this.ClientSize = new Size(240, 320);
 			this.ControlBox = false;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;

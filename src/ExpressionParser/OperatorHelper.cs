@@ -327,4 +327,75 @@ namespace ExpressionParser
 			}
 		}
 	}
+
+	/// <summary>
+	/// Knows the operator symbols of each kind: the split pattern, operator precedence and the
+	/// Operator subclass that evaluates a symbol.
+	/// </summary>
+	public class OperatorHelper
+	{
+		// Two-character symbols come before their one-character prefixes so the pattern matches them whole.
+		private static string[] m_szArithmeticOps = {"+", "-", "*", "/", "%"};
+		private static string[] m_szComparisonOps = {"==", "!=", "<=", ">=", "<", ">"};
+		private static string[] m_szLogicalOps = {"&&", "||"};
+
+		/// <summary>
+		/// A capturing group of the parentheses and the enabled operators, so Regex.Split keeps
+		/// them as tokens between the operands.
+		/// </summary>
+		public static string GetOperatorsRegEx(ExpressionType exType)
+		{
+			System.Collections.ArrayList arrOps = new System.Collections.ArrayList();
+			if ((exType & ExpressionType.ET_LOGICAL) != 0)
+				arrOps.AddRange(m_szLogicalOps);
+			if ((exType & ExpressionType.ET_COMPARISON) != 0)
+				arrOps.AddRange(m_szComparisonOps);
+			if ((exType & ExpressionType.ET_ARITHMETIC) != 0)
+				arrOps.AddRange(m_szArithmeticOps);
+
+			System.Text.StringBuilder sbRegEx = new System.Text.StringBuilder("(\\(|\\)");
+			foreach (string szOp in arrOps)
+			{
+				sbRegEx.Append("|" + System.Text.RegularExpressions.Regex.Escape(szOp));
+			}
+			return sbRegEx.Append(")").ToString();
+		}
+
+		public static bool IsOperator(string szToken)
+		{
+			return GetPrecedence(szToken) > 0;
+		}
+
+		/// <summary>
+		/// * / % rank above + -, above comparisons, above && ||. Anything else gives 0.
+		/// </summary>
+		public static int GetPrecedence(string szOperator)
+		{
+			if (System.Array.IndexOf(m_szArithmeticOps, szOperator) >= 2)
+				return 4;
+			if (System.Array.IndexOf(m_szArithmeticOps, szOperator) >= 0)
+				return 3;
+			if (System.Array.IndexOf(m_szComparisonOps, szOperator) >= 0)
+				return 2;
+			if (System.Array.IndexOf(m_szLogicalOps, szOperator) >= 0)
+				return 1;
+			return 0;
+		}
+
+		public static Operator CreateOperator(string szOperator)
+		{
+			switch (GetPrecedence(szOperator))
+			{
+				case 4:
+				case 3:
+					return new ArithmeticOperator(szOperator);
+				case 2:
+					return new ComparisonOperator(szOperator);
+				case 1:
+					return new LogicalOperator(szOperator);
+				default:
+					throw new RPN_Exception("Unknown operator " + szOperator);
+			}
+		}
+	}
 }
