@@ -10,7 +10,7 @@ namespace nTrap
 		/// <summary>
 		/// Indexes into gameControlBtns. tileClick hands the tapped index to toolBar_Click.
 		/// </summary>
-		public enum ControlBtns
+		private enum ControlBtns
 		{
 			exit = 0,
 			pause,
