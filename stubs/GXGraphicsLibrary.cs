@@ -48,7 +48,7 @@ namespace GXGraphicsLibrary
 		/// </summary>
 		public void EndDraw()
 		{
-			if (Thread.CurrentThread != owner || target.IsDisposed) return;
+			if (Thread.CurrentThread != owner) return;
 			using (Graphics g = target.CreateGraphics())
 				g.DrawImageUnscaled(screen, 0, 0);
 		}

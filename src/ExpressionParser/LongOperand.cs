@@ -30,10 +30,6 @@ namespace ExpressionParser
 
 		private long RhsValue(IOperand rhs)
 		{
-			if (!(rhs is Operand) || ((Operand)rhs).Value == null)
-			{
-				throw new RPN_Exception("Argument invalid in LongOperand - Invalid Expression : rhs");
-			}
 			return Convert.ToInt64(((Operand)rhs).Value);
 		}
 
