@@ -17,7 +17,7 @@ namespace GXGraphicsLibrary
 		[Flags]
 		public enum DrawFlags { ALPHA = 1, TRANSPARENT = 2 }
 
-		private Control target;
+		private Graphics window;
 		private Thread owner;
 		private Bitmap screen;
 		private Graphics canvas;
@@ -31,7 +31,7 @@ namespace GXGraphicsLibrary
 
 		public GXGraphics(Control form, DisplayBufferModes mode)
 		{
-			target = form;
+			window = form.CreateGraphics();
 			owner = Thread.CurrentThread;
 			screen = new Bitmap(form.ClientSize.Width, form.ClientSize.Height);
 			canvas = Graphics.FromImage(screen);
@@ -49,8 +49,7 @@ namespace GXGraphicsLibrary
 		public void EndDraw()
 		{
 			if (Thread.CurrentThread != owner) return;
-			using (Graphics g = target.CreateGraphics())
-				g.DrawImageUnscaled(screen, 0, 0);
+			window.DrawImageUnscaled(screen, 0, 0);
 		}
 
 		public void SetDrawModes(DrawFlags flags) { modes |= flags; }
@@ -114,6 +113,7 @@ namespace GXGraphicsLibrary
 
 		public void Dispose()
 		{
+			window.Dispose();
 			canvas.Dispose();
 			screen.Dispose();
 		}
