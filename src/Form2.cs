@@ -61,6 +61,7 @@ namespace nTrap
             // 
             // button1
             // 
+            this.button1.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular);
             this.button1.Location = new System.Drawing.Point(136, 64);
             this.button1.Size = new System.Drawing.Size(48, 20);
             this.button1.Text = "OK";

@@ -61,6 +61,7 @@ namespace nTrap
             // 
             // button1
             // 
+            this.button1.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular);
             this.button1.Location = new System.Drawing.Point(152, 56);
             this.button1.Size = new System.Drawing.Size(64, 20);
             this.button1.Text = "SUBMIT";
@@ -68,6 +69,7 @@ namespace nTrap
             // 
             // button2
             // 
+            this.button2.Font = new System.Drawing.Font("Arial", 9F, System.Drawing.FontStyle.Regular);
             this.button2.Location = new System.Drawing.Point(152, 88);
             this.button2.Size = new System.Drawing.Size(64, 20);
             this.button2.Text = "TRIAL";
