@@ -883,7 +883,7 @@ namespace nTrap
 
 			// not strictly necessary - could probably have removed the tiles at the start of the level anyway
 			totalRemoved = 0;
-			checkSet.Clear();
+			// checkSet is left alone: a scanBoard that found this loop still trims it on return.
 
 			// Past the last level the game ends and level wraps to 0.
 			if (level > gameLevels.NoLevels)

@@ -123,6 +123,21 @@ namespace nTrap.Tests
 		}
 
 		[Fact]
+		public void TargetFoundByTheScanAfterADropRaisesTheLevel()
+		{
+			form.level = 1;
+			Game game = NewGame(Game.GameType.standard);
+			Support.Call(game, "setBoard");
+			Support.Lay(game, "||||||", "||||||", "||rl||", "||LJ||", "||||||", "|||||.");
+			game.moving.Clear();
+
+			// firstDrop with an empty checkSet scans all 36 cells and meets the target after (0, 0).
+			game.dropCount();
+			Assert.Equal(2, Support.Field(game, "level"));
+			Assert.Equal("transition", Support.Field(game, "gameState").ToString());
+		}
+
+		[Fact]
 		public void LoopAwayFromTheTargetKeepsTheLevel()
 		{
 			form.level = 1;
