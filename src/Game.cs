@@ -216,8 +216,8 @@ namespace nTrap
 		#region engine objects and vars
 		private GXGraphics gx;
 
-		Thread drawThread;
-		bool loading = true;
+		volatile Thread drawThread;
+		volatile bool loading = true;
 
 		private Random random = new Random();
 		#endregion
@@ -1104,7 +1104,7 @@ namespace nTrap
 				gx.BeginDraw();
 				
 				gx.SetDrawModes(GXGraphics.DrawFlags.ALPHA);
-				gx.Alpha = (byte)alpha;
+				gx.Alpha = (byte)Math.Min(alpha, 255);
 				gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
 				gx.ClearDrawModes(GXGraphics.DrawFlags.ALPHA);
 
@@ -1209,10 +1209,14 @@ namespace nTrap
 
 					Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 
-					gx.DrawBitmap(80, 80 + 24, new GXBitmap(thisExe.GetManifestResourceStream("nTrap.graphics.nTrap.bmp"), gx));
+					GXBitmap logo = new GXBitmap(thisExe.GetManifestResourceStream("nTrap.graphics.nTrap.bmp"), gx);
+					gx.DrawBitmap(80, 80 + 24, logo);
+					logo.Dispose();
 
 
-					gx.DrawBitmap(gameControlBtns[(int)ControlBtns.pause].X, gameControlBtns[(int)ControlBtns.pause].Y, new GXBitmap(thisExe.GetManifestResourceStream("nTrap.graphics." + tileTheme + ".pause_d.bmp"), gx));
+					GXBitmap pauseButton = new GXBitmap(thisExe.GetManifestResourceStream("nTrap.graphics." + tileTheme + ".pause_d.bmp"), gx);
+					gx.DrawBitmap(gameControlBtns[(int)ControlBtns.pause].X, gameControlBtns[(int)ControlBtns.pause].Y, pauseButton);
+					pauseButton.Dispose();
 
 					gx.EndDraw();
 				}
@@ -1255,7 +1259,7 @@ namespace nTrap
 			else
 			{
 				gx.SetDrawModes(GXGraphics.DrawFlags.TRANSPARENT);
-				gx.SetSourceKey(timerBarImage.GetPixel(timerBarImage.Width, 0));
+				gx.SetSourceKey(timerBarImage.GetPixel(timerBarImage.Width - 1, 0));
 
 				// The bar is cut from the left in proportion to elapsed time. At timer 150 half of
 				// it is gone.
@@ -1388,6 +1392,7 @@ namespace nTrap
 			}
 
 			// draw messages
+			gx.SetDrawModes(GXGraphics.DrawFlags.TRANSPARENT);
 			gx.SetSourceKey(bonusImages.GetPixel(0,0));
 			foreach (BonusLabel bl in bonuses)
 			{
@@ -1411,7 +1416,7 @@ namespace nTrap
 				
 				// draw the timer
 				gx.SetDrawModes(GXGraphics.DrawFlags.TRANSPARENT);
-				gx.SetSourceKey(timerBarImage.GetPixel(timerBarImage.Width, 0));
+				gx.SetSourceKey(timerBarImage.GetPixel(timerBarImage.Width - 1, 0));
 
 				int tick = timer * timerBarImage.Width / timeOver;
 				gx.DrawBitmap(12, 237 + 25, new Rectangle(tick, 0, timerBarImage.Width - tick, timerBarImage.Height), timerBarImage);
@@ -1482,7 +1487,7 @@ namespace nTrap
 		public void tileClick(int eX, int eY)
 		{
 			// user has clicked on the tile area.
-			if (eX >= 3 && eX <= 237 && eY >= 3 && eY <= 237)
+			if (eX >= 3 && eX < 237 && eY >= 3 && eY < 237)
 			{
 				if (gameState != GameState.ready) return;
 
@@ -1548,9 +1553,13 @@ namespace nTrap
 
 				case (int)ControlBtns.exit:
 					// Captured before the dialog so DrawRefresh can repaint what the message box
-					// covered. Any answer other than No ends the game.
-					screenGrab = new GXBitmap(gx.ScreenWidth, gx.ScreenHeight);
-					gx.CaptureScreen(screenGrab);
+					// covered; while paused, the board saved by the pause is kept for the resume.
+					// Any answer other than No ends the game.
+					if (gameState != GameState.paused)
+					{
+						screenGrab = new GXBitmap(gx.ScreenWidth, gx.ScreenHeight);
+						gx.CaptureScreen(screenGrab);
+					}
 					if (MessageBox.Show("Are you sure you want to exit this game?", "nTrap", System.Windows.Forms.MessageBoxButtons.YesNo,MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.No)
 					{
 						inPlay = false;
@@ -1597,6 +1606,10 @@ namespace nTrap
 					bonusImages.Dispose();
 					timerBarImage.Dispose();
 					scoreBoard.Dispose();
+					overlayTiles.Dispose();
+					if (previewGrab != null) previewGrab.Dispose();
+					if (screenGrab != null) screenGrab.Dispose();
+					if (scoreFont != null) scoreFont.Dispose();
                     gx = null;
 					flatTileImages = null;
 					prizeImage = null;
@@ -1608,14 +1621,14 @@ namespace nTrap
 				if (Sound != null)
 				{
 					Sound.Dispose();
-					dropSound.Dispose();
-					loopSound.Dispose();
-					prizeSound.Dispose();
-					levelSound.Dispose();
-					clockSound.Dispose();
-					skullSound.Dispose();
-					spinSound.Dispose();
-					alarmSound.Dispose();
+					if (dropSound != null) dropSound.Dispose();
+					if (loopSound != null) loopSound.Dispose();
+					if (prizeSound != null) prizeSound.Dispose();
+					if (levelSound != null) levelSound.Dispose();
+					if (clockSound != null) clockSound.Dispose();
+					if (skullSound != null) skullSound.Dispose();
+					if (spinSound != null) spinSound.Dispose();
+					if (alarmSound != null) alarmSound.Dispose();
 
 					Sound = null;
 					dropSound = null;

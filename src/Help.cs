@@ -123,7 +123,7 @@ namespace nTrap
             }
 
             game.grfx.DrawImage(closeBtn, new Rectangle(menuItemLoc[2][0], menuItemLoc[2][1], closeBtn.Width, closeBtn.Height), 0, 0, closeBtn.Width, closeBtn.Height, GraphicsUnit.Pixel, att);
-            
+            att.Dispose();
         }
 
 
@@ -167,6 +167,8 @@ namespace nTrap
             nextBtn.Dispose();
             backBtn.Dispose();
             closeBtn.Dispose();
+            helpFont.Dispose();
+            helpBrush.Dispose();
         }
 
 

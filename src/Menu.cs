@@ -102,6 +102,7 @@ namespace nTrap
             
             //free our stuffs!
             buffer.Dispose();
+            att.Dispose();
         }
 
 

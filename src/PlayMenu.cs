@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -38,9 +39,11 @@ namespace nTrap
             Assembly asm = Assembly.GetExecutingAssembly();
             // The background is drawn once here and released at once. Taps on this menu don't
             // redraw it.
-            Bitmap playMenu = new Bitmap(asm.GetManifestResourceStream("nTrap.graphics.play_menu.jpg"));
+            Stream playMenuStream = asm.GetManifestResourceStream("nTrap.graphics.play_menu.jpg");
+            Bitmap playMenu = new Bitmap(playMenuStream);
             controller.grfx.DrawImage(playMenu, 0, 0);
             playMenu.Dispose();
+            playMenuStream.Close();
         }
 
 

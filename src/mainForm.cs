@@ -223,6 +223,7 @@ namespace nTrap
 			
 			grfx.DrawImage(button_images, new Rectangle(0, 276, button_images.Width, button_images.Height), 0, 0,button_images.Width, button_images.Height, GraphicsUnit.Pixel, imgAttr);
 			button_images.Dispose();
+			imgAttr.Dispose();
 		}
 		/// <summary>
 		/// gamePlayHandler blocks until the game ends. The finally block then shows the result and
@@ -241,7 +242,7 @@ namespace nTrap
 			}
 			finally
 			{
-				if(!nTrapGame.initOk)
+				if(nTrapGame == null || !nTrapGame.initOk)
 				{
 					if(nTrapGame != null)
 					{
@@ -267,11 +268,13 @@ namespace nTrap
 					{
 						Bitmap bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("nTrap.graphics.levels_done.png"));
 						grfx.DrawImage(bmp, 3, 3);
+						bmp.Dispose();
 					}
 					else
 					{
 						Bitmap bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("nTrap.graphics.game_over.png"));
 						grfx.DrawImage(bmp, 3, 3);
+						bmp.Dispose();
 					}
 					// This keeps the result image on screen for 1.5 s before the next screen or
 					// message replaces it.
@@ -501,7 +504,9 @@ namespace nTrap
 			{
 					//redraw screen.
 				case NonGameState.title:
-					grfx.DrawImage(new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.splash.jpg")), 0, 0);
+					Bitmap splash = new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.splash.jpg"));
+					grfx.DrawImage(splash, 0, 0);
+					splash.Dispose();
 
 					Bitmap button_images = new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.title_menu.png"));
 					ImageAttributes imgAttr = new ImageAttributes();
@@ -510,9 +515,12 @@ namespace nTrap
 					
 					grfx.DrawImage(button_images, new Rectangle(0, 276, button_images.Width, button_images.Height), 0, 0,button_images.Width, button_images.Height, GraphicsUnit.Pixel, imgAttr);
 					button_images.Dispose();
+					imgAttr.Dispose();
 					break;
 				case NonGameState.exit:
-					grfx.DrawImage(new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png")), 0, 0);
+					Bitmap exitImage = new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png"));
+					grfx.DrawImage(exitImage, 0, 0);
+					exitImage.Dispose();
 					break;
 				case NonGameState.menu:
 					this.gameMenu.doUpdate();
@@ -624,7 +632,9 @@ namespace nTrap
 				else
 				{
 					Assembly thisApp = Assembly.GetExecutingAssembly();
-					grfx.DrawImage(new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png")), 0, 0);
+					Bitmap exitImage = new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png"));
+					grfx.DrawImage(exitImage, 0, 0);
+					exitImage.Dispose();
 					gameSettings.Save();
 					Thread.Sleep(3000);
 					gameSettings = null;
@@ -636,7 +646,9 @@ namespace nTrap
 			else
 			{
 				Assembly thisApp = Assembly.GetExecutingAssembly();
-				grfx.DrawImage(new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png")), 0, 0);
+				Bitmap exitImage = new Bitmap(thisApp.GetManifestResourceStream("nTrap.graphics.exit.png"));
+				grfx.DrawImage(exitImage, 0, 0);
+				exitImage.Dispose();
 				Thread.Sleep(3000);
 				gameSettings = null;
 				grfx.Dispose();

@@ -141,12 +141,8 @@ namespace GXGraphicsLibrary
 		public int Width { get { return Image.Width; } }
 		public int Height { get { return Image.Height; } }
 
-		/// <summary>
-		/// A pixel outside the bitmap reads as black.
-		/// </summary>
 		public Color GetPixel(int x, int y)
 		{
-			if (x < 0 || y < 0 || x >= Width || y >= Height) return Color.FromArgb(0, 0, 0);
 			return Image.GetPixel(x, y);
 		}
 
@@ -185,12 +181,14 @@ namespace GXGraphicsLibrary
 	/// <summary>
 	/// Takes the font file's stream but draws with a System.Drawing font.
 	/// </summary>
-	public class GXFont
+	public class GXFont : IDisposable
 	{
 		public Font Font = new Font(FontFamily.GenericSansSerif, 9f, FontStyle.Bold);
 
 		public GXFont(Stream stream)
 		{
 		}
+
+		public void Dispose() { Font.Dispose(); }
 	}
 }

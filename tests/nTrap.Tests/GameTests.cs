@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,9 +12,9 @@ namespace nTrap.Tests
 		private TestForm form = new TestForm(Support.TempFile());
 		private ArrayList games = new ArrayList();
 
-		private Game NewGame(Game.GameType type)
+		private Game NewGame(Game.GameType type, bool sound = false)
 		{
-			form.GameSound = false;
+			form.GameSound = sound;
 			Game game = new Game(type, "gel", form);
 			Assert.True(game.initOk);
 			// As gamePlayHandler does, wait until the loading animation has stopped drawing.
@@ -157,6 +159,9 @@ namespace nTrap.Tests
 			Support.Lay(game, "||||||", "||||||", "||.|||", "||||||", "||||||", "||||||");
 			Tile below = At(game, 2, 3);
 
+			// The last pixel row and column past the board are no cell.
+			game.tileClick(237, 3 + 2 * 39 + 20);
+			game.tileClick(3 + 2 * 39 + 20, 237);
 			game.tileClick(3 + 4 * 39 + 20, 3 + 4 * 39 + 20);
 			Assert.Equal(-1, At(game, 2, 2).id);
 
@@ -178,14 +183,33 @@ namespace nTrap.Tests
 			Game game = NewGame(Game.GameType.small);
 			Support.Lay(game, "||||||", "||||||", "||.|||", "||||||", "||||||", "||||||");
 			Tile below = At(game, 2, 3);
+			game.DrawAll();
 
 			game.tileClick(118, 300);
 			game.tileClick(3 + 2 * 39 + 20, 3 + 3 * 39 + 20);
 			Assert.Equal(-1, At(game, 2, 2).id);
 
+			// Exit refused while paused: the resume brings the board back, not the blacked-out one.
+			Support.Answer(DialogResult.No, () => game.tileClick(20, 300));
+			Assert.True((bool)Support.Field(game, "inPlay"));
+
 			game.tileClick(118, 300);
+			Bitmap screen = (Bitmap)Support.Field(Support.Field(game, "gx"), "screen");
+			Assert.NotEqual(Color.Black.ToArgb(), screen.GetPixel(3 + 20, 3 + 20).ToArgb());
 			game.tileClick(3 + 2 * 39 + 20, 3 + 3 * 39 + 20);
 			Assert.Same(below, At(game, 2, 2));
+		}
+
+		[Fact]
+		public void SoundThatCannotLoadLeavesTheGameSilentAndDisposable()
+		{
+			// No sound files in this folder.
+			form.appPath = Path.GetTempPath() + Path.GetRandomFileName() + "/";
+			Game game = null;
+			Support.Answer(DialogResult.OK, () => game = NewGame(Game.GameType.small, true));
+
+			Assert.False(form.GameSound);
+			Assert.Null(Record.Exception(() => game.Dispose()));
 		}
 	}
 }

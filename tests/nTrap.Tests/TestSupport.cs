@@ -49,6 +49,33 @@ namespace nTrap.Tests
 			FieldOf(owner, name).SetValue(owner, value);
 		}
 
+		/// <summary>
+		/// Runs action, giving each message box it shows the answer.
+		/// </summary>
+		public static void Answer(DialogResult answer, Action action)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form open in Application.OpenForms)
+					if (open.Modal)
+					{
+						open.DialogResult = answer;
+						return;
+					}
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Dispose();
+			}
+		}
+
 		public static object Call(object owner, string name)
 		{
 			return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, null);
