@@ -229,17 +229,17 @@ namespace nTrap
 			switch (gameType)
 			{
 				case GameType.standard:
-					timerInterval = 15;
+					timerInterval = standardTimer;
 					level = controller.level;
 					break;
 				case GameType.small:
-					timerInterval = 9;
+					timerInterval = smallTimer;
 					break;
 				case GameType.medium:
-					timerInterval = 11;
+					timerInterval = mediumTimer;
 					break;
 				case GameType.large:
-					timerInterval = 50;
+					timerInterval = largeTimer;
 					break;
 			}            
 
@@ -247,7 +247,7 @@ namespace nTrap
 			// sounds the alarm once timer passes 280.
 			timeAlarm = (int)Math.Floor((double)(timeOver / timerInterval));
 
-			tiles = new Tile[6, 6];
+			tiles = new Tile[boardWidth, boardHeight];
 
 			gameControlBtns[(int)ControlBtns.exit] = new Button(9, 291, 36, 316);
 			gameControlBtns[(int)ControlBtns.target] = new Button(208, 291, 228, 316);
@@ -387,8 +387,8 @@ namespace nTrap
 
 			// random.Next(6) is already 0..5, so Math.Ceiling changes nothing. This picks the
 			// vacant cell.
-			int xStartPos = (int)Math.Ceiling((double)random.Next(6));
-			int yStartPos = (int)Math.Ceiling((double)random.Next(6));
+			int xStartPos = (int)Math.Ceiling((double)random.Next(boardWidth));
+			int yStartPos = (int)Math.Ceiling((double)random.Next(boardHeight));
 			// numberLeft counts the cells not yet dealt. A list entry is taken with chance
 			// tileList.Count / numberLeft. In the non-standard modes the list never holds fewer
 			// entries than numberLeft, so every non-vacant cell takes one and one entry is left
@@ -398,9 +398,9 @@ namespace nTrap
 			// Set here rather than by the caller, so the first frames play the drop.
 			gameState = GameState.firstDrop;	// here so we can still start this game outside the UI.
 
-			for (int w = 0; w < 6; w++)
+			for (int w = 0; w < boardWidth; w++)
 			{
-				for (int h = 0; h < 6; h++)
+				for (int h = 0; h < boardHeight; h++)
 				{
 					if (w == (xStartPos) && h == (yStartPos))
 					{
@@ -417,13 +417,13 @@ namespace nTrap
 							int x = w * tileGameSize;
 							// Starts each tile six rows above its cell so the first drop brings
 							// the whole board in. For example, h = 0 gives y = -234.
-							int y = (h - 6) * tileGameSize;
+							int y = (h - boardHeight) * tileGameSize;
 							tiles[w, h] = new Tile(tileTgt[2], x, y, w, h, tileTgt[3], true, true, this);
 							tileList.RemoveAt(rnd);
 						}
 						else
 						{
-							newTile(w, h, h - 6);
+							newTile(w, h, h - boardHeight);
 						}
 
 					}
@@ -439,8 +439,8 @@ namespace nTrap
 			ArrayList checkReturn = new ArrayList();
 			if (checkSet.Count == 0)
 			{
-				for (int i = 0; i < 6; i++)
-					for (int j = 0; j < 6; j++)
+				for (int i = 0; i < boardWidth; i++)
+					for (int j = 0; j < boardHeight; j++)
 						checkSet.Add(new int[2] { i, j });
 			}
 
@@ -923,10 +923,10 @@ namespace nTrap
 		{
 			// t runs 0 to 8, nine animation frames, and the tenth frame resets and hands over to
 			// dropCount. Each drop lasts 400 ms at 25 fps.
-			if (t <= 8.0d)
+			if (t <= moveSteps)
 			{
 				foreach (Tile tile in moving)
-					tile.moveTile(t, 8.0d);
+					tile.moveTile(t, moveSteps);
 
 				t++;
 			}
@@ -1254,7 +1254,7 @@ namespace nTrap
 				// draw loops and original tiles
 				for (int i = 0; i <= tiles.GetUpperBound(0); i++)
 					for (int j = 0; j <= tiles.GetUpperBound(1); j++)
-						gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], 39, 39), flatTileImages);
+						gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 			}
 			else
 			{
@@ -1316,7 +1316,7 @@ namespace nTrap
 							gx.DrawFilledRect(new Rectangle(i * tileGameSize + 3, j * tileGameSize + 3, tileGameSize, tileGameSize), Color.Black);
 						}
 						else
-							gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], 39, 39), flatTileImages);
+							gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 					}
 				}
 			}
@@ -1329,31 +1329,31 @@ namespace nTrap
 					// clear the place on the grid we're leaving 
 					if (currentSlideTile.slideDirection > 2)
 					{
-						gx.DrawFilledRect(new Rectangle(currentSlideTile.oldPos + 3, currentSlideTile.y + 3, 39, 39), Color.Black);
+						gx.DrawFilledRect(new Rectangle(currentSlideTile.oldPos + 3, currentSlideTile.y + 3, tileGameSize, tileGameSize), Color.Black);
 					}
 					else
 					{
-						gx.DrawFilledRect(new Rectangle(currentSlideTile.x + 3, currentSlideTile.oldPos + 3, 39, 39), Color.Black);
+						gx.DrawFilledRect(new Rectangle(currentSlideTile.x + 3, currentSlideTile.oldPos + 3, tileGameSize, tileGameSize), Color.Black);
 					}
 
 					// draw the sliding tile
-					gx.DrawBitmap(currentSlideTile.x + 3, currentSlideTile.y + 3, new Rectangle(currentSlideTile.imageSource[0], currentSlideTile.imageSource[1], 39, 39), flatTileImages);
+					gx.DrawBitmap(currentSlideTile.x + 3, currentSlideTile.y + 3, new Rectangle(currentSlideTile.imageSource[0], currentSlideTile.imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 
 					break;
 				case GameState.firstDrop:
 					// only display on moving tiles
 					foreach (Tile t in moving)
 					{
-						if (t.y > -39)
+						if (t.y > -tileGameSize)
 						{
 							// i is how far the tile still sits above the board. It clips the
 							// source so only the visible part is drawn. For example, y = -10 draws
 							// the lower 29 rows at the board top.
 							int i = (t.y < 0) ? t.y : 0;
 							if (t.id >= 0)
-								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, 39, 39 + i), flatTileImages);
+								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 							else
-								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, 39, 39 + i), Color.Black);
+								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
 						}
 					}
                     break;
@@ -1361,20 +1361,20 @@ namespace nTrap
 					// clear away verticle sliding tile, and draw approriately
 					foreach (Tile t in moving)
 					{
-						if (t.y > -39)
+						if (t.y > -tileGameSize)
 						{
 							int i = (t.y < 0) ? t.y : 0;
 
 							if (t.id >= 0)
 							{
 								if (t.oldY >= 0)
-									gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, 39, 39 + i), Color.Black);
+									gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
 			
-								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, 39, 39 + i), flatTileImages);
+								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 							}
 							// draw in any vacant tiles
 							else
-								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, 39, 39 + i), Color.Black);
+								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
 						}
 					}
 					break;
@@ -1382,10 +1382,10 @@ namespace nTrap
 					
 					foreach (Tile t in moving)
 					{
-						if (t.y > -39)
+						if (t.y > -tileGameSize)
 						{
 							int i = (t.y < 0) ? t.y : 0;
-							gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, 39, 39 + i), flatTileImages);
+							gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 						}
 					}
 					break;
@@ -1477,7 +1477,7 @@ namespace nTrap
 				// id -1, and vacant points there.
 				tiles[vacant[0], vacant[1]] = tiles[tileI, tileJ];
 				vacant = new int[] { tileI, tileJ };
-				tiles[tileI, tileJ] = new Tile(-1, tileI * 39, tileJ * 39, tileI, tileJ, 0, false, false, this);
+				tiles[tileI, tileJ] = new Tile(-1, tileI * tileGameSize, tileJ * tileGameSize, tileI, tileJ, 0, false, false, this);
 
 				gameState = GameState.sliding;
                 if (controller.GameSound) Sound.PlaySfx(spinSound);

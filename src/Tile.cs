@@ -67,7 +67,7 @@ namespace nTrap
 			{
 				// For example, id 1 with orient 2 gives 156 + 39 = 195. id must be 0 to 2 and
 				// orient at least 1. The vacant tile (id -1) uses 312.
-				imageSource = new int[]{startPos[this.id] + ((this.orient - 1) * 39), 0};
+				imageSource = new int[]{startPos[this.id] + ((this.orient - 1) * Game.tileGameSize), 0};
 			}
 			else
 			{
@@ -95,7 +95,7 @@ namespace nTrap
 				b = (double)y;
 				// c is the pixel distance to the new row. For example, row 3 from y = 39 gives 117
 				// - 39 = 78.
-				c = (double) (coords[1] * 39) - b;
+				c = (double) (coords[1] * Game.tileGameSize) - b;
 				t = 0;
 				tileState = TileState.moving;
 			}
@@ -105,7 +105,7 @@ namespace nTrap
 		{
 			game.moving.Add(this);
 			b = (double)y;
-			c = (double) (coords[1] * 39) - (int) b;
+			c = (double) (coords[1] * Game.tileGameSize) - (int) b;
 			t = 0;
 			tileState = TileState.moving;
 		}
@@ -174,22 +174,22 @@ namespace nTrap
 			{
 				case 1:
 					coords = new int[]{coords[0], coords[1] - 1};
-					c = -39;
+					c = -Game.tileGameSize;
 					b = (double)y;
 					break;
 				case 2:
 					coords = new int[]{coords[0], coords[1] + 1};
-					c = 39;
+					c = Game.tileGameSize;
 					b = (double)y;
 					break;
 				case 3:
 					coords = new int[]{coords[0] - 1, coords[1]};
-					c = -39;
+					c = -Game.tileGameSize;
 					b = (double)x;
 					break;
 				case 4:
 					coords = new int[]{coords[0] + 1, coords[1]};
-					c = 39;
+					c = Game.tileGameSize;
 					b = (double)x;
 					break;
 			}
