@@ -37,7 +37,7 @@ namespace nTrap
 		{
 			// The score shows where the loop was: lastClick is off the board until the first tap.
 			int[] first = (int[])loop[0];
-			updateScore(loopBonus + tileBonus * loop.Count, true, first[0] * tileGameSize + 3, first[1] * tileGameSize + 3);
+			updateScore(loopBonus + tileBonus * loop.Count, true, first[0] * tileGameSize + topx, first[1] * tileGameSize + topy);
 			if (controller.GameSound) Sound.PlaySfx(loopSound);
 
 			DrawRemove(loop, true);

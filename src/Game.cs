@@ -1089,7 +1089,7 @@ namespace nTrap
 			if (alpha >= 256)
 			{
 				gx.BeginDraw();
-				gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+				gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 				gx.EndDraw();
 
 				alpha = 2;
@@ -1105,7 +1105,7 @@ namespace nTrap
 				
 				gx.SetDrawModes(GXGraphics.DrawFlags.ALPHA);
 				gx.Alpha = (byte)Math.Min(alpha, 255);
-				gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+				gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 				gx.ClearDrawModes(GXGraphics.DrawFlags.ALPHA);
 
 				gx.EndDraw();
@@ -1140,7 +1140,7 @@ namespace nTrap
 			gx.SetSourceKey(overlayTiles.GetPixel(0, 0));
 
 			foreach (int[] filled in targetTiles)
-				gx.DrawBitmap(filled[0] * tileGameSize + 3, filled[1] * tileGameSize + 3, new Rectangle((filled[3] - 1) * tileGameSize, filled[2] * tileGameSize, tileGameSize, tileGameSize), overlayTiles);
+				gx.DrawBitmap(filled[0] * tileGameSize + topx, filled[1] * tileGameSize + topy, new Rectangle((filled[3] - 1) * tileGameSize, filled[2] * tileGameSize, tileGameSize, tileGameSize), overlayTiles);
 
 			gx.ClearDrawModes(GXGraphics.DrawFlags.ALPHA);
 			gx.ClearDrawModes(GXGraphics.DrawFlags.TRANSPARENT);
@@ -1173,7 +1173,7 @@ namespace nTrap
 			gx.BeginDraw();
 			
 			foreach (int[] set in setToRemove)
-				gx.DrawFilledRect(new Rectangle(set[0] * tileGameSize + 3, set[1] * tileGameSize + 3, tileGameSize, tileGameSize), Color.Black);
+				gx.DrawFilledRect(new Rectangle(set[0] * tileGameSize + topx, set[1] * tileGameSize + topy, tileGameSize, tileGameSize), Color.Black);
 
 		}
 
@@ -1204,7 +1204,7 @@ namespace nTrap
 					gx.BeginDraw();
 
 					gx.DrawBitmap(0, 0, screenGrab);
-					gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+					gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 		
 
 					Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
@@ -1249,12 +1249,12 @@ namespace nTrap
 			if (gameState != GameState.paused)
 			{
 				// fill in the faded ixon background
-				gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+				gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 
 				// draw loops and original tiles
 				for (int i = 0; i <= tiles.GetUpperBound(0); i++)
 					for (int j = 0; j <= tiles.GetUpperBound(1); j++)
-						gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
+						gx.DrawBitmap(tiles[i, j].x + topx, tiles[i, j].y + topy, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 			}
 			else
 			{
@@ -1273,7 +1273,7 @@ namespace nTrap
 				else
 					gx.DrawText(level.ToString(), Color.White, 170, 237 + 61, scoreFont);
 
-				gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+				gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 
 				Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
 				gx.DrawBitmap(80, 80 + 24, new GXBitmap(thisExe.GetManifestResourceStream("nTrap.graphics.nTrap.bmp"), gx));
@@ -1313,10 +1313,10 @@ namespace nTrap
 						// its cell during a drop.
 						if (tiles[i, j] == null || tiles[i, j].y < j * tileGameSize || tiles[i,j].id == -1)
 						{
-							gx.DrawFilledRect(new Rectangle(i * tileGameSize + 3, j * tileGameSize + 3, tileGameSize, tileGameSize), Color.Black);
+							gx.DrawFilledRect(new Rectangle(i * tileGameSize + topx, j * tileGameSize + topy, tileGameSize, tileGameSize), Color.Black);
 						}
 						else
-							gx.DrawBitmap(tiles[i, j].x + 3, tiles[i, j].y + 3, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
+							gx.DrawBitmap(tiles[i, j].x + topx, tiles[i, j].y + topy, new Rectangle(tiles[i, j].imageSource[0], tiles[i, j].imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 					}
 				}
 			}
@@ -1329,15 +1329,15 @@ namespace nTrap
 					// clear the place on the grid we're leaving 
 					if (currentSlideTile.slideDirection > 2)
 					{
-						gx.DrawFilledRect(new Rectangle(currentSlideTile.oldPos + 3, currentSlideTile.y + 3, tileGameSize, tileGameSize), Color.Black);
+						gx.DrawFilledRect(new Rectangle(currentSlideTile.oldPos + topx, currentSlideTile.y + topy, tileGameSize, tileGameSize), Color.Black);
 					}
 					else
 					{
-						gx.DrawFilledRect(new Rectangle(currentSlideTile.x + 3, currentSlideTile.oldPos + 3, tileGameSize, tileGameSize), Color.Black);
+						gx.DrawFilledRect(new Rectangle(currentSlideTile.x + topx, currentSlideTile.oldPos + topy, tileGameSize, tileGameSize), Color.Black);
 					}
 
 					// draw the sliding tile
-					gx.DrawBitmap(currentSlideTile.x + 3, currentSlideTile.y + 3, new Rectangle(currentSlideTile.imageSource[0], currentSlideTile.imageSource[1], tileGameSize, tileGameSize), flatTileImages);
+					gx.DrawBitmap(currentSlideTile.x + topx, currentSlideTile.y + topy, new Rectangle(currentSlideTile.imageSource[0], currentSlideTile.imageSource[1], tileGameSize, tileGameSize), flatTileImages);
 
 					break;
 				case GameState.firstDrop:
@@ -1351,9 +1351,9 @@ namespace nTrap
 							// the lower 29 rows at the board top.
 							int i = (t.y < 0) ? t.y : 0;
 							if (t.id >= 0)
-								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
+								gx.DrawBitmap(t.x + topx, t.y + topy - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 							else
-								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
+								gx.DrawFilledRect(new Rectangle(t.x + topx, t.oldY + topy - i, tileGameSize, tileGameSize + i), Color.Black);
 						}
 					}
                     break;
@@ -1368,13 +1368,13 @@ namespace nTrap
 							if (t.id >= 0)
 							{
 								if (t.oldY >= 0)
-									gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
+									gx.DrawFilledRect(new Rectangle(t.x + topx, t.oldY + topy - i, tileGameSize, tileGameSize + i), Color.Black);
 			
-								gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
+								gx.DrawBitmap(t.x + topx, t.y + topy - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 							}
 							// draw in any vacant tiles
 							else
-								gx.DrawFilledRect(new Rectangle(t.x + 3, t.oldY + 3 - i, tileGameSize, tileGameSize + i), Color.Black);
+								gx.DrawFilledRect(new Rectangle(t.x + topx, t.oldY + topy - i, tileGameSize, tileGameSize + i), Color.Black);
 						}
 					}
 					break;
@@ -1385,7 +1385,7 @@ namespace nTrap
 						if (t.y > -tileGameSize)
 						{
 							int i = (t.y < 0) ? t.y : 0;
-							gx.DrawBitmap(t.x + 3, t.y + 3 - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
+							gx.DrawBitmap(t.x + topx, t.y + topy - i, new Rectangle(t.imageSource[0], t.imageSource[1] - i, tileGameSize, tileGameSize + i), flatTileImages);
 						}
 					}
 					break;
@@ -1401,7 +1401,7 @@ namespace nTrap
 					if (bl.bonusType == BonusLabel.BonusType.score)
 						gx.DrawText(bl.text, Color.Yellow, bl.X, bl.Y, scoreFont);
 					else
-						gx.DrawBitmap(bl.X + 3, bl.Y + 3, new Rectangle(bl.labelImg[0], bl.labelImg[1], bl.width, bl.height), bonusImages);
+						gx.DrawBitmap(bl.X + topx, bl.Y + topy, new Rectangle(bl.labelImg[0], bl.labelImg[1], bl.width, bl.height), bonusImages);
 
 					
 				}
@@ -1487,14 +1487,14 @@ namespace nTrap
 		public void tileClick(int eX, int eY)
 		{
 			// user has clicked on the tile area.
-			if (eX >= 3 && eX < 237 && eY >= 3 && eY < 237)
+			if (eX >= topx && eX < 237 && eY >= topy && eY < 237)
 			{
 				if (gameState != GameState.ready) return;
 
 				lastClick = new int[2] { eX, eY };
 
-				int x = eX - 3;
-				int y = eY - 3;
+				int x = eX - topx;
+				int y = eY - topy;
 
 				// Board pixels start at 3 and each cell is 39 px. For example, eX = 45 gives x =
 				// 42, column 1.
@@ -1541,7 +1541,7 @@ namespace nTrap
 						gx.CaptureScreen(screenGrab);
 						gx.BeginDraw();
 
-						gx.DrawFilledRect(new Rectangle(3, 3, 234, 234), Color.Black);
+						gx.DrawFilledRect(new Rectangle(topx, topy, 234, 234), Color.Black);
 				
 
 						gx.DrawBitmap(gameControlBtns[(int)ControlBtns.pause].X, gameControlBtns[(int)ControlBtns.pause].Y, new GXBitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("nTrap.graphics." + tileTheme + ".pause_d.bmp"), gx));
