@@ -66,7 +66,7 @@ namespace nTrap
 
 			
 			
-            if ((int)bonusType != (int)BonusLabel.BonusType.score)
+            if (bonusType != BonusLabel.BonusType.score)
 			{
 
                 Assembly thisApp = Assembly.GetExecutingAssembly();

@@ -243,9 +243,8 @@ namespace nTrap
 					break;
 			}            
 
-			// Integer division already floors. For example, 300 / 15 = 20, so a standard game
-			// sounds the alarm once timer passes 280.
-			timeAlarm = (int)Math.Floor((double)(timeOver / timerInterval));
+			// For example, 300 / 15 = 20, so a standard game sounds the alarm once timer passes 280.
+			timeAlarm = timeOver / timerInterval;
 
 			tiles = new Tile[boardWidth, boardHeight];
 
@@ -385,10 +384,9 @@ namespace nTrap
 						tileList.Add(new int[] { 0, 0, 0, i });
 			}
 
-			// random.Next(6) is already 0..5, so Math.Ceiling changes nothing. This picks the
-			// vacant cell.
-			int xStartPos = (int)Math.Ceiling((double)random.Next(boardWidth));
-			int yStartPos = (int)Math.Ceiling((double)random.Next(boardHeight));
+			// This picks the vacant cell.
+			int xStartPos = random.Next(boardWidth);
+			int yStartPos = random.Next(boardHeight);
 			// numberLeft counts the cells not yet dealt. A list entry is taken with chance
 			// tileList.Count / numberLeft. In the non-standard modes the list never holds fewer
 			// entries than numberLeft, so every non-vacant cell takes one and one entry is left
@@ -409,7 +407,7 @@ namespace nTrap
 					}
 					else
 					{
-						int rnd = (int)Math.Ceiling((double)random.Next(numberLeft));
+						int rnd = random.Next(numberLeft);
 
 						if (rnd < tileList.Count)
 						{

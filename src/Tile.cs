@@ -92,10 +92,10 @@ namespace nTrap
 					// game.vacant shares this tile's coords array rather than a copy.
 					game.vacant = coords;
 				}
-				b = (double)y;
+				b = y;
 				// c is the pixel distance to the new row. For example, row 3 from y = 39 gives 117
 				// - 39 = 78.
-				c = (double) (coords[1] * Game.tileGameSize) - b;
+				c = coords[1] * Game.tileGameSize - b;
 				t = 0;
 				tileState = TileState.moving;
 			}
@@ -104,8 +104,8 @@ namespace nTrap
 		private void dropIn()
 		{
 			game.moving.Add(this);
-			b = (double)y;
-			c = (double) (coords[1] * Game.tileGameSize) - (int) b;
+			b = y;
+			c = coords[1] * Game.tileGameSize - b;
 			t = 0;
 			tileState = TileState.moving;
 		}
@@ -175,22 +175,22 @@ namespace nTrap
 				case 1:
 					coords = new int[]{coords[0], coords[1] - 1};
 					c = -Game.tileGameSize;
-					b = (double)y;
+					b = y;
 					break;
 				case 2:
 					coords = new int[]{coords[0], coords[1] + 1};
 					c = Game.tileGameSize;
-					b = (double)y;
+					b = y;
 					break;
 				case 3:
 					coords = new int[]{coords[0] - 1, coords[1]};
 					c = -Game.tileGameSize;
-					b = (double)x;
+					b = x;
 					break;
 				case 4:
 					coords = new int[]{coords[0] + 1, coords[1]};
 					c = Game.tileGameSize;
-					b = (double)x;
+					b = x;
 					break;
 			}
 		}

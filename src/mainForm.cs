@@ -262,9 +262,9 @@ namespace nTrap
 
 					nonGameState = NonGameState.post;
 
-                    // In mode 0, a level below 1 means every level was cleared. Any other end
-                    // shows game over.
-                    if ((int)gameMode == 0 && (level < 1))
+                    // In standard mode, a level below 1 means every level was cleared. Any other
+                    // end shows game over.
+                    if (gameMode == Game.GameType.standard && (level < 1))
 					{
 						Bitmap bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("nTrap.graphics.levels_done.png"));
 						grfx.DrawImage(bmp, 3, 3);
@@ -289,9 +289,9 @@ namespace nTrap
 					}
 					else
 					{	
-                        // Non-zero modes record a score only if it beats the lowest listed one.
-                        // Mode 0 records the level reached instead.
-                        if ((int)gameMode != 0)
+                        // Timed modes record a score only if it beats the lowest listed one.
+                        // Standard mode records the level reached instead.
+                        if (gameMode != Game.GameType.standard)
 						{
                             if (gameSettings.GetLowestScore(gameMode) < score)
 							{
@@ -307,7 +307,7 @@ namespace nTrap
 						{
 							if(level > 0)
 							{
-                                // Mode 0 stores the level in the score position, with an empty
+                                // Standard mode stores the level in the score position, with an empty
                                 // name and level 0.
                                 gameSettings.InsertScore(gameMode, "", 0, level);
 							}
