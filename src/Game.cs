@@ -504,7 +504,6 @@ namespace nTrap
 		{
 			ArrayList thisLoop = new ArrayList();			// holds tiles that are linked up.
 			ArrayList unfitTiles = new ArrayList();			// a store that acts is added to during execution. : main store
-			int doLooptTimesCounter = 0;				// counter to check whether we checked both sides of the start tile OR how many tiles were removed. : looptCounter
 			bool loopMade = false;							// flag to tell whether we made a loop : loopMade
 			// Two passes so a start tile with id 1 is walked out of both exits. Start tiles of
 			// other ids or vacant starts set this to 0 and get one pass.
@@ -631,7 +630,7 @@ namespace nTrap
 					{
 						// Every tile the walk passes through while still linked is kept as a
 						// candidate loop or dead tile.
-						unfitTiles.Add(tile); doLooptTimesCounter++;
+						unfitTiles.Add(tile);
 					}
 
 
@@ -948,10 +947,9 @@ namespace nTrap
 			scoreFont = new GXFont(fd);
 
 			// wait for the loading thread to finish.
-			int timeLag = 0;
 			// DrawLoading sets drawThread to null when it finishes, so this spins until the
 			// loading thread has stopped drawing.
-			while (drawThread != null) {timeLag++;}
+			while (drawThread != null) {}
 			DrawFrame();
 
 			int before = Environment.TickCount;
@@ -1148,8 +1146,6 @@ namespace nTrap
 
 		private void DrawLoading()
 		{
-			Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-			
 			while (loading)
 			{
 				gx.BeginDraw();

@@ -74,12 +74,10 @@ namespace nTrap
                 // leaves GameSound as it was.
                 try
                 {
-                    bool sound = bool.Parse(GetSetting("Audio"));
-                    game.GameSound = sound;
+                    game.GameSound = bool.Parse(GetSetting("Audio"));
                 }
                 catch
                 {
-                    bool isSound = game.GameSound;
                 }
 
             }

@@ -62,8 +62,7 @@ namespace nTrap
             helpFont = new Font("Arial", 8f, FontStyle.Regular);
             helpBrush = new SolidBrush(Color.White);
 
-            string[] e = new string[] { };
-            images = e;
+            images = new string[] { };
             // game must be set before the drawScreen call below, which draws through it.
             game = gameHandle;
             Assembly asm = Assembly.GetExecutingAssembly();

@@ -61,7 +61,6 @@ namespace nTrap
 			coords[1] = row;
 			this.orient = orient;
 			required = Required;
-			game = controller;
 
 			if (id != -1)
 			{
@@ -84,9 +83,7 @@ namespace nTrap
 		{
 			if (tileState != TileState.removed)
 			{
-				// tmpCoords is the same array as coords, so this moves the tile's own row.
-				int[] tmpCoords = coords;
-				tmpCoords[1] = tmpCoords[1] + delta;
+				coords[1] = coords[1] + delta;
 				if (id == -1)
 				{
 					// game.vacant shares this tile's coords array rather than a copy.
@@ -266,8 +263,7 @@ namespace nTrap
 		{
 			// The parameters shadow the t and d fields. tileState is left unchanged.
 			oldY = y;
-			int delta = (int)game.myMath.EaseInCubic(t, b, c, d);
-			y = delta;
+			y = (int)game.myMath.EaseInCubic(t, b, c, d);
 		}
 	}
 }
