@@ -221,9 +221,9 @@ namespace nTrap
 
 		private Random random = new Random();
 		#endregion
-		public Game(GameType practiceGame, string theme, mainForm controlHandle)
+		public Game(GameType gameMode, string theme, mainForm controlHandle)
 		{
-			gameType = practiceGame;
+			gameType = gameMode;
 			defaultTheme = tileTheme = theme;
 			controller = controlHandle;
 			switch (gameType)
@@ -503,15 +503,15 @@ namespace nTrap
 		public ArrayList checkBoard(int[] startTile)
 		{
 			ArrayList thisLoop = new ArrayList();			// holds tiles that are linked up.
-			ArrayList unfitTiles = new ArrayList();			// a store that acts is added to during execution. : main store
-			bool loopMade = false;							// flag to tell whether we made a loop : loopMade
+			ArrayList unfitTiles = new ArrayList();			// a store that acts is added to during execution.
+			bool loopMade = false;							// flag to tell whether we made a loop
 			// Two passes so a start tile with id 1 is walked out of both exits. Start tiles of
 			// other ids or vacant starts set this to 0 and get one pass.
-			int continueLoop = 2;							// flags: checks whether we just did the task once : looprunner
+			int passesLeft = 2;
 
-			while (continueLoop > 0)
+			while (passesLeft > 0)
 			{
-				// unfitTiles retains the value when the loop finishes, and it is what we return as 'deadTiles' (returnTiles)
+				// unfitTiles retains the value when the loop finishes, and it is what we return
 				unfitTiles.Clear();
 
 				int[] tile = startTile;							// we use this to help us move along ...
@@ -523,9 +523,9 @@ namespace nTrap
 				bool moveNext = true;				// indicates we are going in the right direction
 
 				// loop while we can move tile to tile (or begin moving again)  AND  the tiles we are are moving to are not in scannedTiles anyway.
-				bool newcontinue2 = false;
+				bool reachedScannedTile = false;
 
-				while (moveNext && !newcontinue2)
+				while (moveNext && !reachedScannedTile)
 				{
 					// move the 2 tile pipe:		FORWARD
 					if (tiles[tile[0], tile[1]].id == 1)
@@ -536,7 +536,7 @@ namespace nTrap
 						if (tile.Equals(startTile) == true)
                         {
 							// the user can go in either direction, so store the appropriate direction in prevTile, and update next.
-							if (continueLoop == 2)
+							if (passesLeft == 2)
 							{
 								next[0] = tile[0] - 1;
 								next[1] = tile[1];
@@ -553,7 +553,7 @@ namespace nTrap
 								startSecondLeg = (tiles[tile[0], tile[1]].Orient != 1) ? new int[] { tile[0], tile[1] + 1 } : new int[] { tile[0], tile[1] - 1 };
 							}
 
-							continueLoop--;
+							passesLeft--;
 						}
 
 						// the user came from the left
@@ -583,7 +583,7 @@ namespace nTrap
 					{
 						// A vacant start has no pipe at all, so both passes are cancelled.
 						if (tile.Equals(startTile))
-							continueLoop = 0;
+							passesLeft = 0;
 
 						moveNext = false;
 					}
@@ -597,7 +597,7 @@ namespace nTrap
 							moveNext = true;
 							// This start tile gives its own exits through getLinkTiles, so only
 							// one pass is needed.
-							continueLoop = 0;
+							passesLeft = 0;
 						}
 						else
 							moveNext = false;
@@ -669,9 +669,9 @@ namespace nTrap
 					prevTile = tile;
 					tile = next;
 
-					// See whether we stopped the loop for going on the tiles in 'deadTiles'
+					// See whether we stopped the loop for going on the tiles in scannedTiles
 					if (moveNext)
-						newcontinue2 = ((scannedTiles.Contains(tiles[tile[0], tile[1]])) && tiles[tile[0], tile[1]].id != 1) ? true : false;
+						reachedScannedTile = ((scannedTiles.Contains(tiles[tile[0], tile[1]])) && tiles[tile[0], tile[1]].id != 1) ? true : false;
 
 				}
 			}
@@ -690,7 +690,7 @@ namespace nTrap
 				unfitTiles.Clear();
 			}
                 
-			// otherwise we didn't, so return the returnTiles ArrayList (which will be empty if we got around the board once)
+			// otherwise we didn't, so return unfitTiles (which will be empty if we got around the board once)
 			else if (unfitTiles.Count == 0)
 				unfitTiles.Add(new int[2] { 6, 6 }); // flag to tell that we got around the board.
 

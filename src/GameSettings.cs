@@ -136,20 +136,20 @@ namespace nTrap
         /// <returns>the stored score, or 999999 if it can't be read</returns>
         public int GetScore(Game.GameType gameType, int id)
         {
-            XmlNode gmType = null;
+            XmlNode typeNode = null;
             switch (gameType)
             {
                 case Game.GameType.standard:
-                    gmType = scoreArray[0];
+                    typeNode = scoreArray[0];
                     break;
                 case Game.GameType.small:
-                    gmType = scoreArray[1];
+                    typeNode = scoreArray[1];
                     break;
                 case Game.GameType.medium:
-                    gmType = scoreArray[2];
+                    typeNode = scoreArray[2];
                     break;
                 case Game.GameType.large:
-                    gmType = scoreArray[3];
+                    typeNode = scoreArray[3];
                     break;
             }
 
@@ -158,7 +158,7 @@ namespace nTrap
             // land in the catch.
             try
             {
-                returnThis = int.Parse(gmType.ChildNodes[id].Attributes.GetNamedItem("score").Value);
+                returnThis = int.Parse(typeNode.ChildNodes[id].Attributes.GetNamedItem("score").Value);
             }
             catch
             {
@@ -224,31 +224,31 @@ namespace nTrap
         /// <returns>the lowest score</returns>
         public int GetLowestScore(Game.GameType gameType)
         {
-            XmlNode gmType = null;
+            XmlNode typeNode = null;
             switch (gameType)
             {
                 case Game.GameType.standard:
-                    gmType = scoreArray[0];
+                    typeNode = scoreArray[0];
                     break;
                 case Game.GameType.small:
-                    gmType = scoreArray[1];
+                    typeNode = scoreArray[1];
                     break;
                 case Game.GameType.medium:
-                    gmType = scoreArray[2];
+                    typeNode = scoreArray[2];
                     break;
                 case Game.GameType.large:
-                    gmType = scoreArray[3];
+                    typeNode = scoreArray[3];
                     break;
             }
 
-            int lastIndex = gmType.ChildNodes.Count;
+            int lastIndex = typeNode.ChildNodes.Count;
 
             // With fewer than five entries any score qualifies, and -1 signals that.
             if (lastIndex < 5)//if there's less than 5 items stored
                 return -1;
 
             // The table is kept highest first and capped at five, so the last entry is the lowest.
-            return int.Parse(gmType.ChildNodes[lastIndex - 1].Attributes.GetNamedItem("score").Value);
+            return int.Parse(typeNode.ChildNodes[lastIndex - 1].Attributes.GetNamedItem("score").Value);
         }
 
         /// <summary>
@@ -260,29 +260,29 @@ namespace nTrap
         /// <param name="score">the score the player reached</param>
         public void InsertScore(Game.GameType gameType, string name, int level, int score)
         {
-            XmlNode gmType = null;
+            XmlNode typeNode = null;
             switch (gameType)
             {
                 case Game.GameType.standard:
-                    gmType = scoreArray[0];
+                    typeNode = scoreArray[0];
                     break;
                 case Game.GameType.small:
-                    gmType = scoreArray[1];
+                    typeNode = scoreArray[1];
                     break;
                 case Game.GameType.medium:
-                    gmType = scoreArray[2];
+                    typeNode = scoreArray[2];
                     break;
                 case Game.GameType.large:
-                    gmType = scoreArray[3];
+                    typeNode = scoreArray[3];
                     break;
             }
 
-            int lastIndex = gmType.ChildNodes.Count;
+            int lastIndex = typeNode.ChildNodes.Count;
 
             // An empty table always takes the new entry, in every mode.
             if (lastIndex < 1)//empty
             {
-                XmlNode newNode = gmType.AppendChild(document.CreateElement("Score"));
+                XmlNode newNode = typeNode.AppendChild(document.CreateElement("Score"));
                 XmlAttributeCollection satts = newNode.Attributes;
 
                 XmlAttribute att = document.CreateAttribute("name");
@@ -310,7 +310,7 @@ namespace nTrap
             {
                 if (GetScore(gameType, x) < score)//better than this one
                 {
-                    XmlNode newNode = gmType.InsertBefore(document.CreateElement("Score"), gmType.ChildNodes[x]);
+                    XmlNode newNode = typeNode.InsertBefore(document.CreateElement("Score"), typeNode.ChildNodes[x]);
                     XmlAttributeCollection satts = newNode.Attributes;
 
                     XmlAttribute att = document.CreateAttribute("name");
@@ -331,9 +331,9 @@ namespace nTrap
 
             // Appending at the end is skipped for standard mode. Its table therefore grows only
             // when empty or when the new score beats a stored one.
-            if (!done & gmType.ChildNodes.Count < 5 & gameType != Game.GameType.standard)//there's room, add it to the end
+            if (!done & typeNode.ChildNodes.Count < 5 & gameType != Game.GameType.standard)//there's room, add it to the end
             {
-                XmlNode newNode = gmType.AppendChild(document.CreateElement("Score"));
+                XmlNode newNode = typeNode.AppendChild(document.CreateElement("Score"));
                 XmlAttributeCollection satts = newNode.Attributes;
 
                 XmlAttribute att = document.CreateAttribute("name");
@@ -351,8 +351,8 @@ namespace nTrap
             }
 
             //remove items on the end until there's appropriate
-            while (gmType.ChildNodes.Count > 5)
-                gmType.RemoveChild(gmType.LastChild);
+            while (typeNode.ChildNodes.Count > 5)
+                typeNode.RemoveChild(typeNode.LastChild);
         }
 
         /// <summary>

@@ -27,11 +27,11 @@ namespace nTrap
         /// Our constructor
         /// </summary>
         /// <param name="fileName">Name of levels.xml</param>
-        /// <param name="GameType">type of level, standard, small, large, medium</param>
-        public Levels(string fileName, string GameType)
+        /// <param name="gameType">type of level, standard, small, large, medium</param>
+        public Levels(string fileName, string gameType)
         {
             this.fileName = fileName;
-            this.gameType = GameType;
+            this.gameType = gameType;
 
             document = new XmlDocument();
             document.XmlResolver = null;

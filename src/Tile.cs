@@ -50,9 +50,9 @@ namespace nTrap
 		*	newTile tells the game to make the tile begin moving
 		*	Required is a flag for key tiles that entail the level ending successfully
 		*/
-		public Tile(int id, int x, int y, int col, int row, int orient, bool newTile, bool Required, Game controller)
+		public Tile(int id, int x, int y, int col, int row, int orient, bool newTile, bool Required, Game gameHandle)
 		{
-			game = controller;
+			game = gameHandle;
 			this.id = id;
 			this.x = x;
 			this.y = y;
