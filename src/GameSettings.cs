@@ -12,8 +12,8 @@ namespace nTrap
     public class GameSettings
     {
         /// <summary>
-        /// Used only as the list's initial capacity. The five-entry cap in InsertScore and
-        /// GetLowestScore is written as a literal, so change them together.
+        /// The number of entries each score table keeps. GetAllScores also takes it as the list's
+        /// initial capacity.
         /// </summary>
         private const int maxScoresToDisplay = 5;
         private string fileName;
@@ -244,7 +244,7 @@ namespace nTrap
             int lastIndex = typeNode.ChildNodes.Count;
 
             // With fewer than five entries any score qualifies, and -1 signals that.
-            if (lastIndex < 5)//if there's less than 5 items stored
+            if (lastIndex < maxScoresToDisplay)//if there's less than 5 items stored
                 return -1;
 
             // The table is kept highest first and capped at five, so the last entry is the lowest.
@@ -306,7 +306,7 @@ namespace nTrap
             // Keeps the table sorted highest first. The new entry goes before the first strictly
             // lower score, so ties rank after existing equals. For example, with 900, 700, 500, a
             // new 700 lands at index 2. Only the first five entries are checked.
-            for (int x = 0; (x < lastIndex & x < 5); x++)
+            for (int x = 0; (x < lastIndex & x < maxScoresToDisplay); x++)
             {
                 if (GetScore(gameType, x) < score)//better than this one
                 {
@@ -331,7 +331,7 @@ namespace nTrap
 
             // Appending at the end is skipped for standard mode. Its table therefore grows only
             // when empty or when the new score beats a stored one.
-            if (!done & typeNode.ChildNodes.Count < 5 & gameType != Game.GameType.standard)//there's room, add it to the end
+            if (!done & typeNode.ChildNodes.Count < maxScoresToDisplay & gameType != Game.GameType.standard)//there's room, add it to the end
             {
                 XmlNode newNode = typeNode.AppendChild(document.CreateElement("Score"));
                 XmlAttributeCollection satts = newNode.Attributes;
@@ -351,7 +351,7 @@ namespace nTrap
             }
 
             //remove items on the end until there's appropriate
-            while (typeNode.ChildNodes.Count > 5)
+            while (typeNode.ChildNodes.Count > maxScoresToDisplay)
                 typeNode.RemoveChild(typeNode.LastChild);
         }
 

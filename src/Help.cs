@@ -110,18 +110,18 @@ namespace nTrap
             //draw menu
             if (currentScreen > 0)
             {
-                game.grfx.DrawImage(backBtn, new Rectangle(menuItemLoc[0][0], menuItemLoc[0][1], backBtn.Width, backBtn.Height), 0, 0, backBtn.Width, backBtn.Height, GraphicsUnit.Pixel, att);
+                game.grfx.DrawImage(backBtn, new Rectangle(menuItemLoc[(int)menuButtonLoc.backBtn][0], menuItemLoc[(int)menuButtonLoc.backBtn][1], backBtn.Width, backBtn.Height), 0, 0, backBtn.Width, backBtn.Height, GraphicsUnit.Pixel, att);
                 
             }
 
             // Back isn't drawn on the first page, and next isn't drawn on the last.
             if (currentScreen < content.Length - 1)
             {
-                game.grfx.DrawImage(nextBtn, new Rectangle(menuItemLoc[1][0], menuItemLoc[1][1], nextBtn.Width, nextBtn.Height), 0, 0, nextBtn.Width, nextBtn.Height, GraphicsUnit.Pixel, att);
+                game.grfx.DrawImage(nextBtn, new Rectangle(menuItemLoc[(int)menuButtonLoc.nextBtn][0], menuItemLoc[(int)menuButtonLoc.nextBtn][1], nextBtn.Width, nextBtn.Height), 0, 0, nextBtn.Width, nextBtn.Height, GraphicsUnit.Pixel, att);
                 
             }
 
-            game.grfx.DrawImage(closeBtn, new Rectangle(menuItemLoc[2][0], menuItemLoc[2][1], closeBtn.Width, closeBtn.Height), 0, 0, closeBtn.Width, closeBtn.Height, GraphicsUnit.Pixel, att);
+            game.grfx.DrawImage(closeBtn, new Rectangle(menuItemLoc[(int)menuButtonLoc.closeBtn][0], menuItemLoc[(int)menuButtonLoc.closeBtn][1], closeBtn.Width, closeBtn.Height), 0, 0, closeBtn.Width, closeBtn.Height, GraphicsUnit.Pixel, att);
             att.Dispose();
         }
 
@@ -137,7 +137,7 @@ namespace nTrap
                if (x >=  menuItemLoc[i][0] & x <= menuItemLoc[i][2] & y >= menuItemLoc[i][1] & y <= menuItemLoc[i][3])
                    switch (i)
                    {
-                       case 0:
+                       case (int)menuButtonLoc.backBtn:
                            // The tap zones stay active while a button is hidden, so these bounds
                            // are checked again here to keep paging inside 0 to content.Length - 1.
                            if (currentScreen <= 0)
@@ -145,13 +145,13 @@ namespace nTrap
                            currentScreen--;
                            drawScreen();
                            break;
-                       case 1:
+                       case (int)menuButtonLoc.nextBtn:
                            if (currentScreen >= content.Length - 1)
                                break;
                            currentScreen++;
                            drawScreen();
                            break;
-                       case 2:
+                       case (int)menuButtonLoc.closeBtn:
                            game.exitMenu("setup");
                            break;
                    }

@@ -83,9 +83,9 @@ namespace nTrap
             // The audio icon is painted onto menuScreen itself, so the bitmap keeps whichever icon
             // was drawn last. Each call paints over the previous state's icon at the same spot.
             if (!game.GameSound)
-                buffer.DrawImage(audioOff, menuItemLoc[4][0], menuItemLoc[4][1]);
+                buffer.DrawImage(audioOff, menuItemLoc[audio_btn][0], menuItemLoc[audio_btn][1]);
             else
-                buffer.DrawImage(audioOn, menuItemLoc[4][0], menuItemLoc[4][1]);
+                buffer.DrawImage(audioOn, menuItemLoc[audio_btn][0], menuItemLoc[audio_btn][1]);
 
             //show it
             game.grfx.DrawImage(menuScreen, 0, 0);
