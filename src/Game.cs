@@ -87,7 +87,7 @@ namespace nTrap
 		double t = 0;
 
 		/// <summary>
-		/// For each row (going left to right) is the number of tiles that still need to drop to their allocated positions
+		/// The column that addTiles fills next, counted from the left.
 		/// </summary>
 		int addProgress = 0;
 

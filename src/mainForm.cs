@@ -448,7 +448,7 @@ namespace nTrap
 		}
         #endregion
 
-        #region Stuff
+        #region Events
 
         /// <summary>
         /// Clearing friend first makes Closing skip the confirmation and the settings save.
