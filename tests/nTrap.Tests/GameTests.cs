@@ -31,6 +31,18 @@ namespace nTrap.Tests
 			form.Dispose();
 		}
 
+		/// <summary>
+		/// A levels game dealt at level 1, then laid out from rows as Support.Lay reads them.
+		/// </summary>
+		private Game LevelOneBoard(params string[] rows)
+		{
+			form.level = 1;
+			Game game = NewGame(Game.GameType.standard);
+			Support.Call(game, "setBoard");
+			Support.Lay(game, rows);
+			return game;
+		}
+
 		private static int Empty(Game game)
 		{
 			int count = 0;
@@ -127,10 +139,7 @@ namespace nTrap.Tests
 		[Fact]
 		public void TargetFoundByTheScanAfterADropRaisesTheLevel()
 		{
-			form.level = 1;
-			Game game = NewGame(Game.GameType.standard);
-			Support.Call(game, "setBoard");
-			Support.Lay(game, "||||||", "||||||", "||rl||", "||LJ||", "||||||", "|||||.");
+			Game game = LevelOneBoard("||||||", "||||||", "||rl||", "||LJ||", "||||||", "|||||.");
 			game.moving.Clear();
 
 			// firstDrop with an empty checkSet scans all 36 cells and meets the target after (0, 0).
@@ -142,10 +151,7 @@ namespace nTrap.Tests
 		[Fact]
 		public void LoopAwayFromTheTargetKeepsTheLevel()
 		{
-			form.level = 1;
-			Game game = NewGame(Game.GameType.standard);
-			Support.Call(game, "setBoard");
-			Support.Lay(game, "rl||||", "LJ||||", "||||||", "||||||", "||||||", "|||||.");
+			Game game = LevelOneBoard("rl||||", "LJ||||", "||||||", "||||||", "||||||", "|||||.");
 
 			Assert.Empty(game.checkBoard(new int[] { 0, 0 }));
 			Assert.Equal(1, Support.Field(game, "level"));
